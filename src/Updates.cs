@@ -1,0 +1,101 @@
+using System.Windows.Forms;
+using System.Data;
+using System.Diagnostics;
+
+namespace Cylerio.Support
+{
+	/// <summary>
+	/// Updates checks for product updates
+	/// </summary>
+	public class Updates
+	{
+		private static DataSet ds1;
+
+		private Updates()
+		{
+		}
+
+		private static void CheckCallback(System.IAsyncResult ar)
+		{
+			Cylerio.Support.DB.DBAccess dba = (Cylerio.Support.DB.DBAccess)ar.AsyncState;
+			ds1 = dba.EndSelect(ar);
+		}
+
+		/// <summary>
+		/// Check product with id for updates
+		/// </summary>
+		/// <param name="productID">Product id</param>
+		/// <param name="productVersion">Product version</param>
+		/// <returns>True if program should quit to allow an update</returns>
+		public static bool Check(int productID, string productVersion)
+		{
+			Cylerio.Support.DB.DBAccess dba = new Cylerio.Support.DB.DBAccess();
+			Cylerio.Support.Web.Authorize(dba);
+			System.IAsyncResult ar;
+			ar = dba.BeginSelect("SELECT * FROM [UPDATE] WHERE ProductID = " + productID.ToString()
+				+ " ORDER BY Version ASC",
+				new System.AsyncCallback(CheckCallback), dba);
+
+			Progress p = new Progress();
+			p.Text = "Look for Updates";
+			p.Status.Text = "Checking for product updates. Please wait...";
+			p.Show();
+
+			for(int first = System.Environment.TickCount, second = System.Environment.TickCount;!ar.IsCompleted && 
+				(second - first) < dba.Timeout;
+				p.ProgressBar.Value = ((second - first) % dba.Timeout) / (dba.Timeout / 100),
+				p.Refresh(),
+				Application.DoEvents(),
+				System.Threading.Thread.Sleep(10))
+				second = System.Environment.TickCount;
+
+			p.Close();
+
+			dba.Dispose();
+			if(ds1 != null)
+				if(ds1.Tables[0].Rows.Count > 0)
+				{
+					bool shown = false;
+					System.Version dbVersion, curVersion;
+					foreach(DataRow r in ds1.Tables[0].Rows)
+					{
+						dbVersion = new System.Version(r["Version"].ToString());
+						curVersion = new System.Version(productVersion);
+						if(dbVersion <= curVersion)
+							continue;
+						if(r["Type"].ToString().Equals("Beta"))
+							continue;
+						shown = true;
+						string msg;
+						msg = "A newer version was found: " + r["Version"].ToString() + ".";
+						msg += System.Environment.NewLine;
+						if(dbVersion.Major > curVersion.Major)
+							msg += "The new version is not a free upgrade.";
+						else if(dbVersion.Minor > curVersion.Minor)
+							msg += "The new version is not a free upgrade.";
+						else
+							msg += "The new version is a free update.";
+						msg += System.Environment.NewLine;
+						msg += "The program will close while installing the update.";
+						msg += System.Environment.NewLine;
+						msg += System.Environment.NewLine;
+						msg += "Would you like to download and install this update?";
+						if(MessageBox.Show(msg, "Updates", MessageBoxButtons.YesNo,
+							MessageBoxIcon.Question) == DialogResult.Yes)
+						{
+							Process.Start(r["URL"].ToString());
+							return true;
+						}
+						break;
+					}
+					if(!shown)
+						MessageBox.Show("No updates were found.", "Updates",
+							MessageBoxButtons.OK, MessageBoxIcon.Information);
+				}
+				else
+					MessageBox.Show("No updates were found.", "Updates",
+						MessageBoxButtons.OK, MessageBoxIcon.Information);
+			return false;
+		}
+	}
+}
