@@ -3,6 +3,34 @@ using System.Diagnostics;
 
 namespace Cylerio.Support 
 {
+	#region Event type and priority
+
+	/// <summary>
+	/// The kind of an event in the trace log.
+	/// </summary>
+	public enum EventType 
+	{
+		General,
+		UserAction,
+		Exception,
+		Assign,
+		Condition,
+		Call,
+		Error
+	}
+
+	/// <summary>
+	/// The priority of an event in the trace log.
+	/// </summary>
+	public enum EventPriority 
+	{
+		Low,
+		Severe,
+		Fatal
+	}
+
+	#endregion Event type and priority
+
 	#region Event
 
 	/// <summary>

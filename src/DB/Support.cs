@@ -146,6 +146,20 @@ namespace Cylerio.Support.DB {
 
 namespace Cylerio.Support.CylerioWeb {
 	/// <remarks/>
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cylerio.com/webservices/")]
+	public enum ActivateResult {
+        
+		/// <remarks/>
+		Success,
+        
+		/// <remarks/>
+		SerialNotFound,
+        
+		/// <remarks/>
+		TooMany,
+	}
+
+	/// <remarks/>
 	[System.Web.Services.WebServiceBindingAttribute(Name="ActivationSoap", Namespace="http://cylerio.com/webservices/")]
 	[System.Diagnostics.DebuggerStepThroughAttribute()]
 	[System.ComponentModel.DesignerCategoryAttribute("code")]

@@ -1,0 +1,113 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using NUnit.Framework;
+
+namespace Cylerio.Support.Tests
+{
+	/// <summary>
+	/// The language strings: written at design time to the .lngx, read and used at run time.
+	/// </summary>
+	[TestFixture]
+	public class LanguageTest
+	{
+		#region Design time site
+
+		/// <summary>
+		/// A site as the Windows Forms designer gives a component.
+		/// </summary>
+		private class DesignSite : ISite
+		{
+			private IComponent component;
+
+			public DesignSite(IComponent component)
+			{
+				this.component = component;
+			}
+
+			public IComponent Component { get { return component; } }
+			public IContainer Container { get { return null; } }
+			public bool DesignMode { get { return true; } }
+			public string Name { get { return "language1"; } set {} }
+			public object GetService(Type service) { return null; }
+		}
+
+		#endregion Design time site
+
+		private string basePath;
+
+		[SetUp]
+		public void SetUp()
+		{
+			Trace.Init();
+			basePath = Path.Combine(Path.GetTempPath(), "lngx" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(basePath);
+		}
+
+		[TearDown]
+		public void TearDown()
+		{
+			Directory.Delete(basePath, true);
+		}
+
+		private static StringItem Item(int id, params string[] text)
+		{
+			StringItem item = new StringItem();
+			item.ID = id;
+			item.Text = text;
+			return item;
+		}
+
+		[Test]
+		public void StringsWrittenAtDesignTimeAreReadAtRunTime()
+		{
+			Language design = new Language();
+			design.BasePath = basePath;
+			design.LNGXFile = "Test.lngx";
+			design.Site = new DesignSite(design);
+			design.Strings.Add(Item(-1, "Open"));
+			design.Strings.Add(Item(-1, "Save", "all"));
+
+			// a translator adds a German table with one of the strings
+			string file = Path.Combine(basePath, "Test.lngx");
+			DataSet ds = new DataSet();
+			ds.ReadXml(file, XmlReadMode.ReadSchema);
+			DataTable german = ds.Tables[0].Clone();
+			german.TableName = "German";
+			german.Rows.Add(new object[] {0, "Offnen"});
+			ds.Tables.Add(german);
+			ds.WriteXml(file, XmlWriteMode.WriteSchema);
+
+			Language language = new Language();
+			language.BasePath = basePath;
+			language.LNGXFile = "Test.lngx";
+			language.CurrentLanguage = "German";
+			Assert.AreEqual("Offnen", language.Get(0));
+			Assert.AreEqual("Save\r\nall", language.Get(1));
+			Assert.IsNull(language.Get(2));
+			language.CurrentLanguage = "French";
+			Assert.AreEqual("Open", language.Get(0));
+
+			Label label = new Label();
+			label.Text = "##1";
+			language.Auto(label);
+			Assert.AreEqual("Save\r\nall", label.Text);
+		}
+
+		[Test]
+		public void ItemsWithoutAnIDAreNumberedAfterTheLastID()
+		{
+			StringCollection strings = new StringCollection();
+			StringItem first = Item(-1, "a");
+			StringItem given = Item(7, "b");
+			StringItem next = Item(-1, "c");
+			strings.Add(first);
+			strings.Add(given);
+			strings.Add(next);
+			Assert.AreEqual(new int[] {0, 7, 8}, new int[] {first.ID, given.ID, next.ID});
+			Assert.AreSame(given, strings.Get(7));
+		}
+	}
+}
