@@ -257,7 +257,7 @@ namespace Cylerio.Support
 
 		private void xpLink1_LinkClicked_1(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			Process.Start(@"http://www.cylerio.example/webapp");
+			Web.Open(@"http://www.cylerio.example/webapp");
 		}
 	}
 }

@@ -83,7 +83,7 @@ namespace Cylerio.Support
 						if(MessageBox.Show(msg, "Updates", MessageBoxButtons.YesNo,
 							MessageBoxIcon.Question) == DialogResult.Yes)
 						{
-							Process.Start(r["URL"].ToString());
+							Web.Open(r["URL"].ToString());
 							return true;
 						}
 						break;

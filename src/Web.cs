@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.Net;
 using System.Web.Services.Protocols;
 
@@ -19,6 +21,19 @@ namespace Cylerio.Support
 		public static void Authorize(SoapHttpClientProtocol client)
 		{
 			client.Credentials = CredentialCache.DefaultCredentials;
+		}
+
+		/// <summary>
+		/// Opens the url in the desktop's browser. Under Mono on Unix, Process.Start of a url does not reach the
+		/// desktop's URL opener, so xdg-open is started with it.
+		/// </summary>
+		/// <param name="url">The web page</param>
+		public static void Open(string url)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				Process.Start("xdg-open", "\"" + url + "\"");
+			else
+				Process.Start(url);
 		}
 	}
 }
