@@ -3,7 +3,13 @@
 set -e
 cd "$(dirname "$0")"
 xbuild /nologo /v:minimal Cylerio.Support.sln
-export MONO_IOMAP=all
+port=8731
+export MONO_IOMAP=all http_proxy=http://127.0.0.1:$port
+# the web server's stand-in (stubs/WebServer.cs), which the library reaches as its web proxy
+mono bin/WebServer.exe $port &
+server=$!
+trap 'kill $server' EXIT
+for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
 if [ "$1" = example ]; then
 	mono bin/Example.exe
 else
