@@ -263,7 +263,7 @@ namespace Cylerio.Support
 			GetSysInfo(out sysDrvID ,out MAC, out videoCard, out CPUID, out RAM, out totalHDSizeMB, out motherboard); 
 			
 			IAsyncResult ar = act.BeginActivate2(serial, sysDrvID, MAC, videoCard, CPUID, RAM, totalHDSizeMB, motherboard, productID, version,
-				new AsyncCallback(Activation.ActivateCallback), act);
+				null, act);
 
 			Progress progress = new Progress();
 			progress.Text = "Activation";
@@ -282,6 +282,8 @@ namespace Cylerio.Support
 				endTime = Environment.TickCount;
 			}
 
+			if (ar.IsCompleted)
+				ActivateCallback(ar);
 			progress.Close();
 			act.Dispose();
 
@@ -312,7 +314,7 @@ namespace Cylerio.Support
 
 			string safeSerial = (serial == null) ? "" : serial.Replace("'", "''");
 			IAsyncResult ar = db.BeginSelect("SELECT OrderID FROM Orders WHERE SerialNo='" + safeSerial + "'",
-				new AsyncCallback(Activation.DeactivateCallback), db);
+				null, db);
 			
 			Progress progress = new Progress();
 			progress.Text = "Deactivation";
@@ -330,6 +332,8 @@ namespace Cylerio.Support
 				Thread.Sleep(10);
 				endTime = Environment.TickCount;
 			}
+			if (ar.IsCompleted)
+				DeactivateCallback(ar);
 			
 			if (dsDA != null && dsDA.Tables[0].Rows.Count > 0)
 			{

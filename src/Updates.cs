@@ -34,7 +34,7 @@ namespace Cylerio.Support
 			System.IAsyncResult ar;
 			ar = dba.BeginSelect("SELECT * FROM [UPDATE] WHERE ProductID = " + productID.ToString()
 				+ " ORDER BY Version ASC",
-				new System.AsyncCallback(CheckCallback), dba);
+				null, dba);
 
 			Progress p = new Progress();
 			p.Text = "Look for Updates";
@@ -50,6 +50,8 @@ namespace Cylerio.Support
 				second = System.Environment.TickCount;
 
 			p.Close();
+			if(ar.IsCompleted)
+				CheckCallback(ar);
 
 			dba.Dispose();
 			if(ds1 != null)
