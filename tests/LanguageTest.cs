@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
@@ -67,8 +68,9 @@ namespace Cylerio.Support.Tests
 			design.BasePath = basePath;
 			design.LNGXFile = "Test.lngx";
 			design.Site = new DesignSite(design);
-			design.Strings.Add(Item(-1, "Open"));
+			design.Strings.Add(Item(-1, "Opn"));
 			design.Strings.Add(Item(-1, "Save", "all"));
+			design.Strings[0].Text = new string[] {"Open"};
 
 			// a translator adds a German table with one of the strings
 			string file = Path.Combine(basePath, "Test.lngx");
@@ -90,10 +92,26 @@ namespace Cylerio.Support.Tests
 			language.CurrentLanguage = "French";
 			Assert.AreEqual("Open", language.Get(0));
 
-			Label label = new Label();
-			label.Text = "##1";
+			Label label = new Label(), dynamic = new Label(), fixedText = new Label();
+			label.Text = dynamic.Text = fixedText.Text = "##1";
 			language.Auto(label);
 			Assert.AreEqual("Save\r\nall", label.Text);
+			language.SetStringDynamic(dynamic, true);
+			language.SetStringDynamic(fixedText, false);
+			language.Init();
+			Assert.AreEqual("Save\r\nall", dynamic.Text);
+			Assert.AreEqual("##1", fixedText.Text);
+		}
+
+		[Test]
+		public void MissingFileIsReported()
+		{
+			Language language = new Language();
+			language.BasePath = basePath;
+			language.LNGXFile = "Missing.lngx";
+			ArrayList texts = Forms.Answer(DialogResult.OK, delegate { language.CurrentLanguage = "English"; });
+			Assert.AreEqual(new string[] {"Could not open language data: " + basePath + "\\Missing.lngx"}, texts.ToArray());
+			Assert.IsNull(language.Get(0));
 		}
 
 		[Test]
