@@ -6,7 +6,7 @@ using System.Web.Services.Protocols;
 namespace Cylerio.Support
 {
 	/// <summary>
-	/// Web prepares the clients of the Cylerio web services.
+	/// Web prepares the clients of the Cylerio web services and opens web pages.
 	/// </summary>
 	public class Web
 	{
