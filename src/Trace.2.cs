@@ -169,7 +169,7 @@ namespace Cylerio.Support
 
         public static void AddAssign(string variable, object value)
         {
-            Add(StackTrace, EventType.Assign, variable, value.ToString(), EventPriority.Low, null);
+            Add(StackTrace, EventType.Assign, variable, Convert.ToString(value), EventPriority.Low, null);
         }
 
         public static void AddLoop(string condition)
@@ -232,17 +232,17 @@ namespace Cylerio.Support
                         "  <Event Type=\"" +
                         r["Type"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
                         "\" Message=\"" +
-                        r["Message"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Message"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" Comment=\"" +
-                        r["Comment"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Comment"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" Priority=\"" + 
                         r["Priority"].ToString().Replace("<","&lt;").Replace(">", "&gt;") + 
                         "\" Location=\"" +
-                        r["Location"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Location"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" Time=\"" + 
                         DateTime.Parse(r["Time"].ToString()).ToString("s") + 
                         "\" Exception=\"" +
-                        r["Exception"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Exception"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" />" + 
                         sw.NewLine);
                 else
@@ -250,13 +250,13 @@ namespace Cylerio.Support
                         "  <Event Type=\"" +
                         r["Type"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
                         "\" Message=\"" +
-                        r["Message"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Message"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" Comment=\"" +
-                        r["Comment"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Comment"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" Priority=\"" + 
                         r["Priority"].ToString().Replace("<","&lt;").Replace(">", "&gt;") + 
                         "\" Location=\"" +
-                        r["Location"].ToString().Replace("<","&lt;").Replace(">", "&gt;") +
+                        r["Location"].ToString().Replace("&","&amp;").Replace("<","&lt;").Replace(">", "&gt;").Replace("\"","&quot;") +
                         "\" Time=\"" + 
                         DateTime.Parse(r["Time"].ToString()).ToString("s") + 
                         "\" />" + 
@@ -264,17 +264,10 @@ namespace Cylerio.Support
 
                 sw.Close();
 
-                byte[] Buffer = new byte[s.Length];
+                byte[] Buffer = System.Text.Encoding.UTF8.GetBytes(s);
 
                 FileStream oStream = new FileStream(fname, FileMode.Create,FileAccess.Write,
                     FileShare.Write, 4096);
-
-                int x = 0;
-                foreach(char c in s)
-                {
-                    Buffer[x] = Convert.ToByte(c);	// have to convert char to byte.
-                    x++;
-                }
 
                 oStream.Write(Buffer, 0, Buffer.Length); // write out.
 
@@ -294,7 +287,7 @@ namespace Cylerio.Support
                 if(File.Exists(
                     Application.StartupPath + "\\Trace.logx"))
                 {
-                    TraceLog.Clear();
+                    TraceLog.Reset();
                     TraceLog.ReadXml(
                         Application.StartupPath + "\\Trace.logx",
                         XmlReadMode.ReadSchema);

@@ -177,7 +177,7 @@ namespace Cylerio.Support
 	{
 		public static string Describe(string paramname, object paramvalue) 
 		{
-			return paramname + "=" + paramvalue.ToString();
+			return paramname + "=" + Convert.ToString(paramvalue);
 		}
 	}
 

@@ -45,6 +45,21 @@ namespace Cylerio.Support.Tests
 			Assert.AreEqual("General End of Log End", Describe(rows[rows.Count - 1]));
 		}
 
+		[Test]
+		public void AnyTextIsReadBackFromTheLog()
+		{
+			Trace.Init();
+			Trace.AddGeneral("Said \"Gr\u00fc\u00dfe\" & left", "5 \u20ac");
+			Trace.AddAssign("path", null);
+
+			Trace.TraceLog = null;
+			Assert.IsTrue(Trace.Load());
+			DataRowCollection rows = Trace.TraceLog.Tables["Event"].Rows;
+			Assert.AreEqual("General Said \"Gr\u00fc\u00dfe\" & left 5 \u20ac", Describe(rows[rows.Count - 2]));
+			Assert.AreEqual("Assign path ", Describe(rows[rows.Count - 1]));
+			Assert.AreEqual("path=", Parameter.Describe("path", null));
+		}
+
 		private static string Describe(DataRow r)
 		{
 			return r["Type"] + " " + r["Message"] + " " + r["Comment"];
