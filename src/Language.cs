@@ -125,7 +125,8 @@ namespace Cylerio.Support
 					{
 						text+=line+"\r\n";
 					}
-					text = text.Remove(text.Length-2, 2);
+					if (text.Length > 0)
+						text = text.Remove(text.Length-2, 2);
 					dataSet1.Tables[0].Rows.Add(new object[] { item.ID, text });
 				}
 
@@ -154,7 +155,9 @@ namespace Cylerio.Support
 			try 
 			{
 				dataSet1.Clear();
-				dataSet1.ReadXml(basePath+"\\"+lngxFile, XmlReadMode.ReadSchema);
+				DataSet lngx = new DataSet();
+				lngx.ReadXml(basePath+"\\"+lngxFile, XmlReadMode.ReadSchema);
+				dataSet1.Merge(lngx);
 			} 
 			catch (Exception e) 
 			{
@@ -283,8 +286,9 @@ namespace Cylerio.Support
 						p.GetValue(start, null) != null && p.GetValue(start, null).ToString().StartsWith("##")) 
 					{
 						string s = p.GetValue(start, null).ToString().Replace("##", "");
-						int i = int.Parse(s);
-						p.SetValue(start, Get(i), null);
+						int i;
+						if (int.TryParse(s, out i))
+							p.SetValue(start, Get(i), null);
 					}
 				}
 			}

@@ -54,7 +54,7 @@ namespace Cylerio.Support
 
 		public override string ToString()
 		{
-			return id.ToString() + ": " + text;
+			return id.ToString() + ": " + (text == null ? "" : String.Join(" ", text));
 		}
 		
 	}
@@ -113,7 +113,7 @@ namespace Cylerio.Support
 				} 
 				else 
 				{
-					lastID = item.ID + 1;
+					lastID = Math.Max(lastID, item.ID + 1);
 				}
 				value = item;
 				base.OnInsert(index, value);
@@ -136,7 +136,7 @@ namespace Cylerio.Support
 				} 
 				else 
 				{
-					lastID = item.ID + 1;
+					lastID = Math.Max(lastID, item.ID + 1);
 				}
 				item.Changed += new EventHandler(item_Changed);
 				i = base.List.Add((object)item);

@@ -70,6 +70,8 @@ namespace Cylerio.Support.Tests
 			design.Site = new DesignSite(design);
 			design.Strings.Add(Item(-1, "Opn"));
 			design.Strings.Add(Item(-1, "Save", "all"));
+			design.Strings.Add(Item(-1));
+			design.Strings.Add(Item(-1, "Close"));
 			design.Strings[0].Text = new string[] {"Open"};
 
 			// a translator adds a German table with one of the strings
@@ -88,7 +90,9 @@ namespace Cylerio.Support.Tests
 			language.CurrentLanguage = "German";
 			Assert.AreEqual("Offnen", language.Get(0));
 			Assert.AreEqual("Save\r\nall", language.Get(1));
-			Assert.IsNull(language.Get(2));
+			Assert.AreEqual("", language.Get(2));
+			Assert.AreEqual("Close", language.Get(3));
+			Assert.IsNull(language.Get(4));
 			language.CurrentLanguage = "French";
 			Assert.AreEqual("Open", language.Get(0));
 
