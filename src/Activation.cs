@@ -313,6 +313,7 @@ namespace Cylerio.Support
 			Cylerio.Support.Web.Authorize(db);
 
 			string safeSerial = (serial == null) ? "" : serial.Replace("'", "''");
+			dsDA = null;
 			IAsyncResult ar = db.BeginSelect("SELECT OrderID FROM Orders WHERE SerialNo='" + safeSerial + "'",
 				null, db);
 			

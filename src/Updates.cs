@@ -32,6 +32,7 @@ namespace Cylerio.Support
 			Cylerio.Support.DB.DBAccess dba = new Cylerio.Support.DB.DBAccess();
 			Cylerio.Support.Web.Authorize(dba);
 			System.IAsyncResult ar;
+			ds1 = null;
 			ar = dba.BeginSelect("SELECT * FROM [UPDATE] WHERE ProductID = " + productID.ToString()
 				+ " ORDER BY Version ASC",
 				null, dba);
@@ -97,6 +98,9 @@ namespace Cylerio.Support
 				else
 					MessageBox.Show("No updates were found.", "Updates",
 						MessageBoxButtons.OK, MessageBoxIcon.Information);
+			else
+				MessageBox.Show("Could not check for updates.", "Updates",
+					MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			return false;
 		}
 	}
