@@ -222,9 +222,9 @@ namespace Cylerio.Support
             try
             {
                 string fname = Application.StartupPath + "\\Trace.logx";
-                StreamReader w = new StreamReader(fname);
-                string s = w.ReadToEnd();
-                w.Close();
+                StreamReader sr = new StreamReader(fname);
+                string s = sr.ReadToEnd();
+                sr.Close();
                 int i = s.IndexOf("</TraceLog>");
                 StreamWriter sw = new StreamWriter(fname);
                 if(r["Exception"].ToString().Length>0)
