@@ -9,7 +9,7 @@ namespace Cylerio.Support
 	/// </summary>
 	public class Updates
 	{
-		private static DataSet ds1;
+		private static DataSet dsUpdates;
 
 		private Updates()
 		{
@@ -18,7 +18,7 @@ namespace Cylerio.Support
 		private static void CheckCallback(System.IAsyncResult ar)
 		{
 			Cylerio.Support.DB.DBAccess dba = (Cylerio.Support.DB.DBAccess)ar.AsyncState;
-			ds1 = dba.EndSelect(ar);
+			dsUpdates = dba.EndSelect(ar);
 		}
 
 		/// <summary>
@@ -32,7 +32,7 @@ namespace Cylerio.Support
 			Cylerio.Support.DB.DBAccess dba = new Cylerio.Support.DB.DBAccess();
 			Cylerio.Support.Web.Authorize(dba);
 			System.IAsyncResult ar;
-			ds1 = null;
+			dsUpdates = null;
 			ar = dba.BeginSelect("SELECT * FROM [UPDATE] WHERE ProductID = " + productID.ToString()
 				+ " ORDER BY Version ASC",
 				null, dba);
@@ -42,25 +42,25 @@ namespace Cylerio.Support
 			p.Status.Text = "Checking for product updates. Please wait...";
 			p.Show();
 
-			for(int first = System.Environment.TickCount, second = System.Environment.TickCount;!ar.IsCompleted && 
-				(second - first) < dba.Timeout;
-				p.ProgressBar.Value = ((second - first) % dba.Timeout) / (dba.Timeout / 100),
+			for(int startTime = System.Environment.TickCount, endTime = System.Environment.TickCount;!ar.IsCompleted && 
+				(endTime - startTime) < dba.Timeout;
+				p.ProgressBar.Value = ((endTime - startTime) % dba.Timeout) / (dba.Timeout / 100),
 				p.Refresh(),
 				Application.DoEvents(),
 				System.Threading.Thread.Sleep(10))
-				second = System.Environment.TickCount;
+				endTime = System.Environment.TickCount;
 
 			p.Close();
 			if(ar.IsCompleted)
 				CheckCallback(ar);
 
 			dba.Dispose();
-			if(ds1 != null)
-				if(ds1.Tables[0].Rows.Count > 0)
+			if(dsUpdates != null)
+				if(dsUpdates.Tables[0].Rows.Count > 0)
 				{
 					bool shown = false;
 					System.Version dbVersion, curVersion;
-					foreach(DataRow r in ds1.Tables[0].Rows)
+					foreach(DataRow r in dsUpdates.Tables[0].Rows)
 					{
 						dbVersion = new System.Version(r["Version"].ToString());
 						curVersion = new System.Version(productVersion);
