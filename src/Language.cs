@@ -369,12 +369,11 @@ namespace Cylerio.Support
 				return false;
 			
 			// Any read/write String property or instance String field qualifies
-			object obj = extendee;
-			foreach(MemberInfo m in obj.GetType().GetMembers()) 
+			foreach(MemberInfo m in extendee.GetType().GetMembers()) 
 			{
 				if (m.MemberType == MemberTypes.Property) 
 				{
-					PropertyInfo p = obj.GetType().GetProperty(m.Name);
+					PropertyInfo p = extendee.GetType().GetProperty(m.Name);
 					if (p.CanRead && p.CanWrite && p.PropertyType.ToString().Equals("System.String")) 
 					{
 						return true;
@@ -382,7 +381,7 @@ namespace Cylerio.Support
 				}
 				if (m.MemberType == MemberTypes.Field) 
 				{
-					FieldInfo f = obj.GetType().GetField(m.Name);
+					FieldInfo f = extendee.GetType().GetField(m.Name);
 					if (!f.IsStatic && f.FieldType.ToString().Equals("System.String")) 
 					{
 						return true;

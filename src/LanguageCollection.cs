@@ -115,8 +115,7 @@ namespace Cylerio.Support
 				{
 					lastID = Math.Max(lastID, item.ID + 1);
 				}
-				value = item;
-				base.OnInsert(index, value);
+				base.OnInsert(index, item);
 			} 
 			catch (Exception ex) 
 			{
@@ -139,7 +138,7 @@ namespace Cylerio.Support
 					lastID = Math.Max(lastID, item.ID + 1);
 				}
 				item.Changed += new EventHandler(item_Changed);
-				i = base.List.Add((object)item);
+				i = base.List.Add(item);
 				RaiseChanged();
 			} 
 			catch (Exception ex) 
