@@ -15,5 +15,6 @@ if [ "$1" = example ]; then
 else
 	# the trace log is written beside the program: run the test runner from bin/
 	cp /usr/lib/nunit/nunit-console.exe /usr/lib/nunit/nunit-console.exe.config bin/
-	xvfb-run -a mono bin/nunit-console.exe -nothread -noshadow -noresult bin/Tests.dll
+	# -noreset: Xvfb resets when its last client leaves, and drops a connection that comes during the reset
+	xvfb-run -a -s "-screen 0 1280x1024x24 -noreset" mono bin/nunit-console.exe -nothread -noshadow -noresult bin/Tests.dll
 fi
