@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Threading;
 using System.Web.Services.Protocols;
 using Cylerio.Support.DB;
 using NUnit.Framework;
@@ -13,6 +14,14 @@ namespace Cylerio.Support.Tests
 	public class DBAccessTest
 	{
 		private DBAccess db = new DBAccess();
+
+		[SetUp]
+		public void SetUp()
+		{
+			// The form tests before these leave Windows Forms' SynchronizationContext on this thread. Mono's web requests
+			// post their work to it, so an End call that blocks this thread could wait for its own answer until the timeout.
+			SynchronizationContext.SetSynchronizationContext(null);
+		}
 
 		private string[] Serials(string filter)
 		{
